@@ -114,7 +114,7 @@ public class FighterComp : MonoBehaviour, IComparable<FighterComp>
         }
     }
 
-    public void PlayAction(CreaturesConfig.ActionID actionID, ActionEndCallback callback)
+    public void PlayAction(CreaturesConfig.ActionID actionID, ActionEndCallback callback = null)
     {
         if (this.transform.gameObject != null)
         {

@@ -15,7 +15,7 @@ public class TownConfig
     /// <summary>
     /// An out-of-range index gives "Unknown", localized when asked.
     /// </summary>
-    public static string GetName(int index, bool localized)
+    public static string GetName(int index, bool localized = false)
     {
         string nameKey = null;
         if (index >= 0 && index < Names.Length)

@@ -1,0 +1,7 @@
+// Stand-in for the AdColony plug-in's AdOptions (AdColony).
+namespace AdColony
+{
+    public sealed class AdOptions
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the AdColony plug-in's AppOptions (AdColony).
+namespace AdColony
+{
+    public sealed class AppOptions
+    {
+    }
+}

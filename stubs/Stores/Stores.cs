@@ -1,0 +1,5 @@
+// TownComp names the namespace Stores and uses nothing from it: declared empty beside the store
+// stand-in.
+namespace Stores
+{
+}
