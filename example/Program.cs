@@ -12,7 +12,6 @@ using UnityEngine.UI;
 public static class Program
 {
     private const float FrameSeconds = 0.05f;
-    private const int DragSteps = 5;
 
     public static void Main()
     {
@@ -62,7 +61,7 @@ public static class Program
                 Transform to = Need(words, 2);
                 if (from != null && to != null)
                 {
-                    Drag(from.position, to.position);
+                    Engine.Drag(from.position, to.position, FrameSeconds);
                 }
                 break;
             case "wait":
@@ -89,24 +88,6 @@ public static class Program
             Console.WriteLine("error: no object at " + (words.Length > index ? words[index] : "(none)"));
         }
         return found;
-    }
-
-    /// <summary>
-    /// One finger down at the start, moved over a few frames and lifted at the end.
-    /// </summary>
-    private static void Drag(Vector3 from, Vector3 to)
-    {
-        Input.SetTouches(new Touch(TouchPhase.Began, from));
-        Engine.Frame(FrameSeconds);
-        for (int i = 1; i <= DragSteps; i++)
-        {
-            Input.SetTouches(new Touch(TouchPhase.Moved, from + (to - from) * ((float)i / DragSteps)));
-            Engine.Frame(FrameSeconds);
-        }
-        Input.SetTouches(new Touch(TouchPhase.Ended, to));
-        Engine.Frame(FrameSeconds);
-        Input.SetTouches();
-        Engine.Frame(FrameSeconds);
     }
 
     private static void Show(Transform t, string path)

@@ -65,6 +65,11 @@ namespace UnityEngine
                 }
             }
             Coroutines.RemoveAll(c => c.Done || c.Owner.Destroyed);
+            EndFrame();
+        }
+
+        private static void EndFrame()
+        {
             foreach (KeyValuePair<Object, double> pending in PendingDestroys.ToArray())
             {
                 if (pending.Value <= Time.time + 1e-6)
@@ -87,7 +92,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Presses a button as a player does: only while it is enabled and interactable.
+        /// Presses a button as a player does: only while it is enabled and interactable. The press
+        /// comes after the frame's updates, and the destructions it asks for end that frame.
         /// </summary>
         public static bool Press(Button button)
         {
@@ -96,7 +102,27 @@ namespace UnityEngine
                 return false;
             }
             button.onClick.Invoke();
+            EndFrame();
             return true;
+        }
+
+        /// <summary>
+        /// One finger down at the start, moved over a few frames and lifted at the end, as a player
+        /// drags.
+        /// </summary>
+        public static void Drag(Vector3 from, Vector3 to, float frame, int steps = 5)
+        {
+            Input.SetTouches(new Touch(TouchPhase.Began, from));
+            Frame(frame);
+            for (int i = 1; i <= steps; i++)
+            {
+                Input.SetTouches(new Touch(TouchPhase.Moved, from + (to - from) * ((float)i / steps)));
+                Frame(frame);
+            }
+            Input.SetTouches(new Touch(TouchPhase.Ended, to));
+            Frame(frame);
+            Input.SetTouches();
+            Frame(frame);
         }
 
         /// <summary>
