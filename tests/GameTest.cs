@@ -46,6 +46,27 @@ public abstract class GameTest : IDisposable
         Engine.Frame(FrameSeconds);
     }
 
+    /// <summary>
+    /// Starts from a saved game, as a player who comes back does.
+    /// </summary>
+    protected static void StartWith(GameState state)
+    {
+        GameState.Instance = state;
+        state.Save();
+        StartGame();
+    }
+
+    /// <summary>
+    /// A game past the tutorial with its first town and hero unlocked.
+    /// </summary>
+    protected static GameState FirstTownAndHero()
+    {
+        GameState state = new GameState();
+        state.Towns[0].Unlocked = true;
+        state.Heroes[0].Unlocked = true;
+        return state;
+    }
+
     protected static GameComp Game
     {
         get { return GameObject.Find("/Canvas").GetComponent<GameComp>(); }
