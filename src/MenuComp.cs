@@ -125,8 +125,8 @@ public class MenuComp : MonoBehaviour
 
     /// <summary>
     /// Reset is offered only with at least five unlocked towns and, in some unlocked town, a
-    /// building with Level above 0 at index 7. level holds the highest such building index, not a
-    /// Level value: built buildings at indices 0, 3 and 7 give 7.
+    /// building with Level above 0 at index 6, the top den. level holds the highest such building
+    /// index, not a Level value: built buildings at indices 0, 3 and 6 give 6.
     /// </summary>
     private void OnRecreate()
     {
@@ -148,7 +148,7 @@ public class MenuComp : MonoBehaviour
                 }
             }
         }
-        if (unlockedCount >= 5 && level == 7)
+        if (unlockedCount >= 5 && level == 6)
         {
             var gc = GameObject.Find("/Canvas").GetComponent<GameComp>();
             // Nothing is reset unless the dialog's confirm callback runs; the game state is reset
