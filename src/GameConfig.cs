@@ -123,6 +123,15 @@ public class GameConfig
     }
 
     /// <summary>
+    /// The sprite's picture with the lock drawn on it (GetLockedTexture).
+    /// </summary>
+    public static Sprite GetLockedSprite(Sprite sprite)
+    {
+        Texture2D texture = GetLockedTexture(sprite.texture);
+        return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+    }
+
+    /// <summary>
     /// Same curve as towns with a 10,000,000 base, so one unlocked hero makes the next cost ≈ 190.9
     /// million.
     /// </summary>

@@ -38,8 +38,7 @@ public class Town
 
     public Sprite GetLockedSprite()
     {
-        Texture2D texture = GameConfig.GetLockedTexture(GetSprite().texture);
-        return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+        return GameConfig.GetLockedSprite(GetSprite());
     }
 
     public bool IsEmpty()

@@ -91,7 +91,7 @@ namespace UnityEngine
                 bool engineType = type.Namespace != null;
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (field.IsNotSerialized || (!engineType && !field.IsPublic))
+                    if (field.IsDefined(typeof(NonSerializedAttribute), false) || (!engineType && !field.IsPublic))
                     {
                         continue;
                     }
