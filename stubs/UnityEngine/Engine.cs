@@ -83,7 +83,7 @@ namespace UnityEngine
         /// <summary>
         /// Runs frames of the given length until that much game time has passed.
         /// </summary>
-        public static void Wait(float seconds, float frame = 0.05f)
+        public static void Wait(float seconds, float frame)
         {
             for (double end = Time.time + seconds - 1e-6; Time.time < end;)
             {

@@ -1,7 +1,6 @@
 // Stand-in for the game engine's GameObject (UnityEngine): a named object holding components.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -14,10 +13,6 @@ namespace UnityEngine
         public GameObject gameObject
         {
             get { return this; }
-        }
-
-        public GameObject() : this("New Game Object")
-        {
         }
 
         /// <summary>

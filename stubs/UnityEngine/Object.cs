@@ -44,11 +44,6 @@ namespace UnityEngine
             return name;
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return Instantiate(original, null);
-        }
-
         /// <summary>
         /// Copies a GameObject, or a component's object (returning the copy's matching component),
         /// with its children and components; the copy is woken at once and started before its first

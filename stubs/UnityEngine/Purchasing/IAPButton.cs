@@ -9,7 +9,6 @@ namespace UnityEngine.Purchasing
     {
         public string productId;
         public UnityEvent<Product> onPurchaseComplete = new UnityEvent<Product>();
-        public UnityEvent<Product> onPurchaseFailed = new UnityEvent<Product>();
 
         void Start()
         {
@@ -26,10 +25,6 @@ namespace UnityEngine.Purchasing
             if (Store.Buy(product))
             {
                 onPurchaseComplete.Invoke(product);
-            }
-            else
-            {
-                onPurchaseFailed.Invoke(product);
             }
         }
 
