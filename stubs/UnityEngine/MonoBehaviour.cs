@@ -2,12 +2,15 @@
 // and coroutines, run by Engine's frame loop.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine
 {
     public class MonoBehaviour : Behaviour
     {
+        private static readonly Dictionary<string, MethodInfo> Methods = new Dictionary<string, MethodInfo>();
+
         [NonSerialized] internal bool Started;
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -29,9 +32,18 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// Calls the script's Awake, Start or Update, looked up once for each type.
+        /// </summary>
         internal void Call(string method)
         {
-            MethodInfo info = GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            string key = GetType().FullName + "." + method;
+            MethodInfo info;
+            if (!Methods.TryGetValue(key, out info))
+            {
+                info = GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+                Methods[key] = info;
+            }
             if (info != null)
             {
                 Engine.Run(() => info.Invoke(this, null));

@@ -7,23 +7,23 @@ namespace UnityEngine.Events
 {
     public abstract class UnityEventBase
     {
-        private List<KeyValuePair<Object, KeyValuePair<string, object[]>>> Persistent = new List<KeyValuePair<Object, KeyValuePair<string, object[]>>>();
+        private List<PersistentCall> Persistent = new List<PersistentCall>();
 
         /// <summary>
         /// Wires the event to a method of a component, as a scene does.
         /// </summary>
         public void AddPersistentListener(Object target, string methodName, params object[] arguments)
         {
-            Persistent.Add(new KeyValuePair<Object, KeyValuePair<string, object[]>>(target, new KeyValuePair<string, object[]>(methodName, arguments)));
+            Persistent.Add(new PersistentCall(target, methodName, arguments));
         }
 
         protected void InvokePersistent()
         {
-            foreach (KeyValuePair<Object, KeyValuePair<string, object[]>> call in Persistent.ToArray())
+            foreach (PersistentCall call in Persistent.ToArray())
             {
-                if (call.Key)
+                if (call.Target)
                 {
-                    call.Key.GetType().GetMethod(call.Value.Key, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(call.Key, call.Value.Value);
+                    call.Target.GetType().GetMethod(call.Method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(call.Target, call.Arguments);
                 }
             }
         }
@@ -31,16 +31,33 @@ namespace UnityEngine.Events
         internal UnityEventBase CopyPersistent(Dictionary<Object, Object> map)
         {
             UnityEventBase copy = (UnityEventBase)MemberwiseClone();
-            copy.Persistent = new List<KeyValuePair<Object, KeyValuePair<string, object[]>>>();
-            foreach (KeyValuePair<Object, KeyValuePair<string, object[]>> call in Persistent)
+            copy.Persistent = new List<PersistentCall>();
+            foreach (PersistentCall call in Persistent)
             {
                 Object target;
-                copy.Persistent.Add(new KeyValuePair<Object, KeyValuePair<string, object[]>>(map.TryGetValue(call.Key, out target) ? target : call.Key, call.Value));
+                copy.Persistent.Add(new PersistentCall(map.TryGetValue(call.Target, out target) ? target : call.Target, call.Method, call.Arguments));
             }
             copy.ClearListeners();
             return copy;
         }
 
         protected abstract void ClearListeners();
+
+        /// <summary>
+        /// A component's method with fixed arguments.
+        /// </summary>
+        private sealed class PersistentCall
+        {
+            public readonly Object Target;
+            public readonly string Method;
+            public readonly object[] Arguments;
+
+            public PersistentCall(Object target, string method, object[] arguments)
+            {
+                Target = target;
+                Method = method;
+                Arguments = arguments;
+            }
+        }
     }
 }
