@@ -89,7 +89,7 @@ public class Creatures
 
     public Sprite GetSprite()
     {
-        if (IsEmpty())
+        if (CreaturesIndex == -1)
         {
             return Resources.Load<Sprite>("Images/EDG_0_0");
         }

@@ -289,7 +289,7 @@ public class DragComp : MonoBehaviour
     // 交换两个槽位的宠物，起到重新排序效果
     private void MoveCreaturesHero2Hero(Hero hero, int fromIndex, int toIndex)
     {
-        // Same kind merges into the target; different kind or empty target swaps all three fields.
+        // Same kind merges into the target; different kind or empty target swaps the stacks, wounds included.
         if (fromIndex != toIndex)
         {
             Creatures fromCreatures = hero.CreaturesArray[fromIndex];
@@ -310,12 +310,15 @@ public class DragComp : MonoBehaviour
                     int tempTownIndex = toCreatures.TownIndex;
                     int tempCreaturesIndex = toCreatures.CreaturesIndex;
                     int tempCount = toCreatures.Count;
+                    double tempWounds = toCreatures.Wounds;
                     toCreatures.TownIndex = fromCreatures.TownIndex;
                     toCreatures.CreaturesIndex = fromCreatures.CreaturesIndex;
                     toCreatures.Count = fromCreatures.Count;
+                    toCreatures.Wounds = fromCreatures.Wounds;
                     fromCreatures.TownIndex = tempTownIndex;
                     fromCreatures.CreaturesIndex = tempCreaturesIndex;
                     fromCreatures.Count = tempCount;
+                    fromCreatures.Wounds = tempWounds;
                 }
             }
         }

@@ -552,6 +552,10 @@ public class TownComp : MonoBehaviour
 
         if (index >= 7)
         {
+            if (animated)
+            {
+                transform.parent.GetComponent<GameComp>().ShowInformation(information.TrimEnd());
+            }
             return;
         }
 

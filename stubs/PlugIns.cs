@@ -8,6 +8,7 @@ internal static class PlugIns
     {
         GoogleMobileAds.Api.MobileAds.Fill = true;
         GoogleMobileAds.Api.MobileAds.Shown.Clear();
+        GoogleMobileAds.Api.MobileAds.BannerVisible = false;
         GoogleMobileAds.Api.RewardBasedVideoAd.Instance = new GoogleMobileAds.Api.RewardBasedVideoAd();
         AdColony.Ads.Reset();
         ChartboostSDK.Chartboost.Reset();

@@ -76,9 +76,12 @@ public class HeroTests : GameTest
         Assert.Equal(7, team[1].Count);
         Assert.True(team[2].IsEmpty());
 
+        team[0].Wounds = 3;
         Drag(Builder + "/HC", Builder + "/HC#1");
         Assert.Equal(1, team[0].CreaturesIndex);
         Assert.Equal(0, team[1].CreaturesIndex);
+        Assert.Equal(0, team[0].Wounds);
+        Assert.Equal(3, team[1].Wounds);
         Assert.Equal("7", TextAt(Builder + "/HC/Count"));
 
         Drag(Builder + "/HC#1", Builder + "/Creature#1");

@@ -126,6 +126,7 @@ public class ShopTests : GameTest
     {
         StartWith(FirstTownAndHero());
         Wait(0.2f);
+        Assert.True(MobileAds.BannerVisible);
         Click("Canvas/Crystals");
         Assert.Equal("Buy in Shop", Info);
         const string Shop = "Canvas/IAPPanel(Clone)";
@@ -144,7 +145,7 @@ public class ShopTests : GameTest
         Assert.Equal(2, GameState.Instance.SpeedFactor);
         Click(Shop + "/Product6");
         Assert.True(GameState.Instance.NoADs);
-        Assert.False(StartAppWrapper.BannerVisible);
+        Assert.False(MobileAds.BannerVisible);
 
         Click(Shop + "/Restore");
         Assert.Equal(0, Store.RestoreRequests);

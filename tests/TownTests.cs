@@ -74,6 +74,17 @@ public class TownTests : GameTest
         Wait((float)guardhouse.RemainSeconds + 0.06f);
         Assert.Equal(golds + output, GameState.Instance.Golds, 6);
         Assert.Equal("00:01", TextAt(Row + "/RemainTime"));
+
+        Engine.Reset();
+        state = FirstTownAndHero();
+        for (int i = 0; i < 6; i++)
+        {
+            state.Towns[0].Buildings[i].Level = 1;
+        }
+        state.Golds = BuildingConfig.GetBuildGolds(6, 0);
+        StartWith(state);
+        Click(Row + "#6/Buy");
+        Assert.Equal("Built [Portal of Glory] which can raise [Angel].", Info);
     }
 
     [Fact]
@@ -138,6 +149,7 @@ public class TownTests : GameTest
         Creatures pikemen = GameState.Instance.Towns[0].Buildings[0].Creatures;
         Slider den = Find("Canvas/Town(Clone)/Creatures(Clone)").GetComponent<Slider>();
         Assert.Equal("Pikeman", TextAt("Canvas/Town(Clone)/Creatures(Clone)/Name"));
+        Assert.Equal("Images/" + CreaturesConfig.GetIconName(0, 0), Find("Canvas/Town(Clone)/Creatures(Clone)/Background").GetComponent<Image>().sprite.name);
 
         Wait(10);
         Assert.Equal((float)(pikemen.RemainSeconds / pikemen.AllSeconds), den.value, 4);

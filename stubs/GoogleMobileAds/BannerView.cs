@@ -13,15 +13,13 @@ namespace GoogleMobileAds.Api
         {
         }
 
-        public bool Visible { get; private set; }
-
         public void LoadAd(AdRequest request)
         {
             Engine.Later(() =>
             {
                 if (MobileAds.Fill)
                 {
-                    Visible = true;
+                    MobileAds.BannerVisible = true;
                     MobileAds.Shown.Add("banner");
                 }
                 else if (OnAdFailedToLoad != null)
@@ -33,7 +31,7 @@ namespace GoogleMobileAds.Api
 
         public void Hide()
         {
-            Visible = false;
+            MobileAds.BannerVisible = false;
         }
     }
 }
