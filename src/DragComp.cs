@@ -96,6 +96,7 @@ public class DragComp : MonoBehaviour
                     DragItem.transform.localPosition = this.transform.localPosition;
                     DragItem.transform.localScale = this.transform.localScale;
                     DragItem.transform.SetParent(transform.parent.parent);
+                    LastPosition = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
                 }
 
             }
@@ -104,8 +105,8 @@ public class DragComp : MonoBehaviour
                 if (InDragging)
                 {
                     Vector3 touchPosition = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
-                    // LastPosition of zero means no move has been seen yet, so the first move only
-                    // sets the reference and the copy does not jump.
+                    // LastPosition starts where the drag began, so the copy follows the finger from
+                    // the first move.
                     if (LastPosition != Vector3.zero)
                     {
                         Vector3 delta = touchPosition - LastPosition;

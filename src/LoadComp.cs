@@ -43,6 +43,8 @@ public class LoadComp : MonoBehaviour
                 SetLoadingPercentage(displayProgress);
                 yield return new WaitForEndOfFrame();
             }
+            // Waits a frame for the load to go on, also when the bar has nothing to catch up.
+            yield return null;
         }
 
         toProgress = 100;

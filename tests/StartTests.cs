@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -14,7 +15,10 @@ public class StartTests : GameTest
     public void LoadingCountsToFullThenStartsTheGameScene()
     {
         SceneManager.LoadScene("LoadScene");
-        Engine.Frame(FrameSeconds);
+        // The load reports 0 at first; a loading loop that does not yield then never ends the frame.
+        Thread frame = new Thread(() => Engine.Frame(FrameSeconds)) { IsBackground = true };
+        frame.Start();
+        Assert.True(frame.Join(10000), "the first loading frame never ended");
         Slider bar = Find("Canvas/Slider").GetComponent<Slider>();
         float last = 0;
         while (Find("Canvas").GetComponent<LoadComp>() != null)

@@ -1,20 +1,25 @@
-// Stand-in for the game engine's AsyncOperation (UnityEngine): a scene load that waits at 0.9
-// until activation is allowed, then changes the scene on the next frame.
+// Stand-in for the game engine's AsyncOperation (UnityEngine): a scene load whose progress rises
+// from 0 by a tenth a frame and waits at 0.9 until activation is allowed, then changes the scene on
+// the next frame.
 namespace UnityEngine
 {
     public class AsyncOperation : YieldInstruction
     {
         private readonly string SceneName;
+        private readonly int StartFrame;
         private bool AllowSceneActivation = true;
 
         internal AsyncOperation(string sceneName)
         {
             SceneName = sceneName;
-            progress = 0.9f;
+            StartFrame = Engine.FrameCount;
             Engine.NextFrame.Add(Activate);
         }
 
-        public float progress { get; private set; }
+        public float progress
+        {
+            get { return isDone ? 1 : System.Math.Min(0.9f, 0.1f * (Engine.FrameCount - StartFrame)); }
+        }
 
         public bool isDone { get; private set; }
 
@@ -36,7 +41,6 @@ namespace UnityEngine
             if (AllowSceneActivation && !isDone)
             {
                 isDone = true;
-                progress = 1;
                 SceneManagement.SceneManager.Activate(SceneName);
             }
         }
