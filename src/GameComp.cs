@@ -573,9 +573,9 @@ public class GameComp : MonoBehaviour
 	    // Gold income is shown doubled if any town has an active double-profit boost; the boost is
 	    // taken as applying to the whole gold speed, not to each town on its own.
 	    bool hasDouble = false;
-	    foreach(GameObject towntObject in Towns)
+	    foreach(GameObject townObject in Towns)
 	    {
-	        TownComp town = towntObject.GetComponent<TownComp>();
+	        TownComp town = townObject.GetComponent<TownComp>();
 	        if(town.DoubleGoldProfit != null)
 	        {
 	            hasDouble = true;
@@ -712,7 +712,7 @@ public class GameComp : MonoBehaviour
 				            selector.GetComponent<TownSelectorComp>().Refresh();
 				        });
 				    } else {
-				        double ccost = town.GetUnlockTownCyrstals();
+				        double ccost = town.GetUnlockTownCrystals();
 				        ShowCostCrystals(ccost, ()=>{
 				            town.Unlocked = true;
 				            selector.GetComponent<TownSelectorComp>().Refresh();
@@ -865,7 +865,7 @@ public class GameComp : MonoBehaviour
 				            selector.GetComponent<HeroSelectorComp>().Refresh();
 				        });
 				    } else {
-				        double ccost = hero.GetUnlockHeroCyrstals();
+				        double ccost = hero.GetUnlockHeroCrystals();
 				        ShowCostCrystals(ccost, ()=>{
 				            hero.Unlocked = true;
 				            selector.GetComponent<HeroSelectorComp>().Refresh();
@@ -944,7 +944,7 @@ public class GameComp : MonoBehaviour
 	/// is at least the best HP so far. The "&gt;=" lets later towns win ties. Returns null if no
 	/// building qualifies.
 	/// </summary>
-	public Creatures FindBestCreatues()
+	public Creatures FindBestCreatures()
 	{
         double maxhp = 0;
         int maxIndex = -1;
@@ -972,7 +972,7 @@ public class GameComp : MonoBehaviour
 	
 	public void OnCreaturesCallback()
 	{
-	    Creatures creatures = FindBestCreatues();
+	    Creatures creatures = FindBestCreatures();
 	    if(creatures != null) {
     		GameObject panel = Instantiate(transform.Find("CreaturesRewardsPanel").gameObject, transform);
     		panel.transform.localScale = Vector3.one;

@@ -75,7 +75,7 @@ public class Hero
         return GameConfig.GetUnlockHeroGolds(UnlockedCount());
     }
 
-    public double GetUnlockHeroCyrstals()
+    public double GetUnlockHeroCrystals()
     {
         return GameConfig.GetUnlockHeroCrystals(UnlockedCount(), GameState.Instance.GetMaxTownSpeed());
     }

@@ -399,10 +399,10 @@ public class HeroComp : MonoBehaviour
 
         // One enemy stack per player stack, so there are at most as many enemies as player slots.
         // enemyYs has seven entries, which limits a team to seven stacks.
-        var enemeies = GenerateEnemies(MyTeam);
+        var enemies = GenerateEnemies(MyTeam);
         j = 0;
         float[] enemyYs = { -20, 160, -200, 100, -140, 40, -80 };
-        foreach (Creatures creatures in enemeies)
+        foreach (Creatures creatures in enemies)
         {
             if (!creatures.IsEmpty())
             {
@@ -1342,12 +1342,12 @@ public class HeroComp : MonoBehaviour
                 FighterComp target = null;
                 // Keeps the strictly highest HP, so on a tie the first enemy in list order wins.
                 // Enemies at zero HP are never picked.
-                foreach (var memeber in EnemyTeam)
+                foreach (var member in EnemyTeam)
                 {
-                    if (memeber.Creatures.HP > maxHP)
+                    if (member.Creatures.HP > maxHP)
                     {
-                        target = memeber;
-                        maxHP = memeber.Creatures.HP;
+                        target = member;
+                        maxHP = member.Creatures.HP;
                     }
                 }
                 // Every enemy is already at zero HP. InSpell is cleared here, or the fight loop

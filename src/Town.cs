@@ -68,7 +68,7 @@ public class Town
         return GameConfig.GetUnlockTownGolds(UnlockedCount());
     }
 
-    public double GetUnlockTownCyrstals()
+    public double GetUnlockTownCrystals()
     {
         return GameConfig.GetUnlockTownCrystals(UnlockedCount(), GameState.Instance.GetMaxTownSpeed());
     }

@@ -35,7 +35,7 @@ public class HeroTests : GameTest
         Assert.Equal(5, GameState.Instance.Golds, 3);
 
         Click("Canvas/HeroSelector(Clone)/Hero#2");
-        Assert.Equal(GameConfig.FormatNumber(GameState.Instance.Heroes[2].GetUnlockHeroCyrstals()), TextAt("Canvas/CrystalPanel(Clone)/Icon/Count"));
+        Assert.Equal(GameConfig.FormatNumber(GameState.Instance.Heroes[2].GetUnlockHeroCrystals()), TextAt("Canvas/CrystalPanel(Clone)/Icon/Count"));
     }
 
     [Fact]

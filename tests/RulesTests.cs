@@ -75,9 +75,9 @@ public class RulesTests : GameTest
         state.Heroes[1].Unlocked = true;
 
         Assert.Equal(GameConfig.GetUnlockTownGolds(1), state.Towns[3].GetUnlockTownGolds());
-        Assert.Equal(GameConfig.GetUnlockTownCrystals(1, state.GetMaxTownSpeed()), state.Towns[3].GetUnlockTownCyrstals());
+        Assert.Equal(GameConfig.GetUnlockTownCrystals(1, state.GetMaxTownSpeed()), state.Towns[3].GetUnlockTownCrystals());
         Assert.Equal(GameConfig.GetUnlockHeroGolds(2), state.Heroes[3].GetUnlockHeroGolds());
-        Assert.Equal(GameConfig.GetUnlockHeroCrystals(2, state.GetMaxTownSpeed()), state.Heroes[3].GetUnlockHeroCyrstals());
+        Assert.Equal(GameConfig.GetUnlockHeroCrystals(2, state.GetMaxTownSpeed()), state.Heroes[3].GetUnlockHeroCrystals());
     }
 
     [Fact]

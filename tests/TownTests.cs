@@ -36,12 +36,12 @@ public class TownTests : GameTest
 
         Click("Canvas/ShowTowns");
         Click("Canvas/TownSelector(Clone)/Town#2");
-        Assert.Equal(GameConfig.FormatNumber(GameState.Instance.Towns[2].GetUnlockTownCyrstals()), TextAt("Canvas/CrystalPanel(Clone)/Icon/Count"));
+        Assert.Equal(GameConfig.FormatNumber(GameState.Instance.Towns[2].GetUnlockTownCrystals()), TextAt("Canvas/CrystalPanel(Clone)/Icon/Count"));
         Click("Canvas/CrystalPanel(Clone)/Buy");
         Assert.True(Exists("Canvas/IAPPanel(Clone)"));
         Assert.False(GameState.Instance.Towns[2].Unlocked);
 
-        GameState.Instance.Crystals = GameState.Instance.Towns[2].GetUnlockTownCyrstals() + 1;
+        GameState.Instance.Crystals = GameState.Instance.Towns[2].GetUnlockTownCrystals() + 1;
         Click("Canvas/CrystalPanel(Clone)/Buy");
         Assert.True(GameState.Instance.Towns[2].Unlocked);
         Assert.Equal(1, GameState.Instance.Crystals);
