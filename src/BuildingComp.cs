@@ -86,7 +86,7 @@ public class BuildingComp : MonoBehaviour
         {
             // The level about to be reached is a milestone when it is a multiple of 25, and that
             // upgrade can be bought with crystals instead of gold.
-            if ((Building.Level+1) % 25 == 0)
+            if ((Building.Level+1) % BuildingConfig.MilestoneLevels == 0)
             {
                 // 如果是25级跳档的倍数
                 transform.Find("Buy").GetComponent<Image>().sprite = BuildingConfig.CrystalBuy;
@@ -148,7 +148,7 @@ public class BuildingComp : MonoBehaviour
     private void PlayClickAnimation(Button button)
     {
         GameObject clickOrSpeedup;
-        if ((Building.Level + 1) % 25 == 0) // 如果是25级跳档的倍数
+        if ((Building.Level + 1) % BuildingConfig.MilestoneLevels == 0) // 如果是25级跳档的倍数
         {
             if (GameState.Instance.MuteEffect == false)
             {
@@ -179,7 +179,7 @@ public class BuildingComp : MonoBehaviour
     {
         Building.Level++;
         Building.AllSeconds = Building.GetAllSeconds();
-        if (Building.Level % 25 == 0)
+        if (Building.Level % BuildingConfig.MilestoneLevels == 0)
         {
             transform.parent.parent.GetComponent<GameComp>().ShowInformation("[" + Building.GetName() + "] "
                 + LocalizationManager.instance.GetLocalizedValue("gets a Milestone, accelerates to 4x speed."));
@@ -199,7 +199,7 @@ public class BuildingComp : MonoBehaviour
     private void OnBuy(Button button)
     {
         double cost = Building.GetBuildGolds();
-        if (((Building.Level + 1) % 25 == 0) && GameState.Instance.Golds < cost)
+        if (((Building.Level + 1) % BuildingConfig.MilestoneLevels == 0) && GameState.Instance.Golds < cost)
         {
             // 如果是25级跳档的倍数，且金币不足
             double need_crystals = GameConfig.Golds2Crystals(cost, GameState.Instance.GetMaxTownSpeed());

@@ -202,9 +202,9 @@ public class GameComp : MonoBehaviour
 		if(GameState.Instance.NoADs) {
 			return;
 		}
-		// Random.Range with int arguments excludes the upper bound, so this is Range(0, 2): a
-		// 50/50 pick between AdMob and StartApp for the first banner request.
-		if(UnityEngine.Random.Range(0, 1 + 1) == 0) {
+		// Random.Range with int arguments excludes the upper bound: a 50/50 pick between AdMob
+		// and StartApp for the first banner request.
+		if(UnityEngine.Random.Range(0, 2) == 0) {
 			RequestAdmobBanner();
 		} else {
 			RequestStartAppBanner();

@@ -32,10 +32,10 @@ public class HeroComp : MonoBehaviour
     float Seconds = 0;
 
     private GameObject DoubleSpell;
-    private float DoubleSpellAllSeconds = 120;
+    private float DoubleSpellAllSeconds = HeroConfig.DoubleSpellSeconds;
     private float DoubleSpellRemainSeconds;
     private GameObject AutoSpell;
-    private float AutoSpellAllSeconds = 120;
+    private float AutoSpellAllSeconds = HeroConfig.AutoSpellSeconds;
     private float AutoSpellRemainSeconds;
 
     public delegate void ActionEndCallback();
@@ -971,7 +971,7 @@ public class HeroComp : MonoBehaviour
     private Creatures GenerateEnemy(FighterComp fighterComp)
     {
         Creatures myCreatures = fighterComp.Creatures;
-        int townIndex = UnityEngine.Random.Range(0, 9);
+        int townIndex = UnityEngine.Random.Range(0, TownConfig.Count);
         return new Creatures(townIndex, myCreatures.CreaturesIndex, (int)(myCreatures.Count * (1 +  Hero.Level / 10f)));
     }
 

@@ -38,7 +38,7 @@ public class TownComp : MonoBehaviour
 
     public GameObject DoubleGoldProfit;
     private float DoubleGoldProfitRemainSeconds;
-    private float DoubleGoldProfitAllSeconds = 2 * 60;
+    private float DoubleGoldProfitAllSeconds = TownConfig.DoubleGoldProfitSeconds;
 
     /// <summary>
     /// Start clones the templates that sit next to this object, so every one of those names has to
@@ -61,7 +61,7 @@ public class TownComp : MonoBehaviour
         Landscape.transform.localScale = Vector3.one;
         // Hides all seven building images (B0 to B6) in the landscape. AddBuilding shows each one
         // when its building has a level above zero.
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < BuildingConfig.CountPerTown; i++)
         {
             Landscape.transform.Find("B" + i).GetComponent<Image>().enabled = false;
         }
@@ -80,7 +80,7 @@ public class TownComp : MonoBehaviour
                 // reaches it.
                 if (TownSpeeder.value == 1)
                 {
-                    StartCoroutine(CountDown(10));
+                    StartCoroutine(CountDown(TownConfig.CountDownSeconds));
                 }
             }
         });
@@ -105,7 +105,7 @@ public class TownComp : MonoBehaviour
         // AddBuilding returns before it adds a row.
         if (!stop)
         {
-            AddBuilding(7, false);
+            AddBuilding(BuildingConfig.CountPerTown, false);
         }
         // The tutorial starts only when the town has a single row and that building is unbuilt,
         // which is a fresh town.
@@ -550,7 +550,7 @@ public class TownComp : MonoBehaviour
             }
         }
 
-        if (index >= 7)
+        if (index >= BuildingConfig.CountPerTown)
         {
             if (animated)
             {
