@@ -13,23 +13,17 @@ public class AdConfig
     /// </summary>
     public static string GetAdmobBannerUnitID()
     {
-        string result;
-        result = "YOUR_ADMOB_BANNER_UNIT_ID";
-        return result;
+        return "YOUR_ADMOB_BANNER_UNIT_ID";
     }
 
     public static string GetAdmobInterstitialUnitID()
     {
-        string result;
-        result = "YOUR_ADMOB_INTERSTITIAL_UNIT_ID";
-        return result;
+        return "YOUR_ADMOB_INTERSTITIAL_UNIT_ID";
     }
 
     public static string GetAdmobRewardedUnitID()
     {
-        string result;
-        result = "YOUR_ADMOB_REWARDED_UNIT_ID";
-        return result;
+        return "YOUR_ADMOB_REWARDED_UNIT_ID";
     }
 
     /// <summary>
@@ -37,22 +31,16 @@ public class AdConfig
     /// </summary>
     public static string GetAdColonyAppId()
     {
-        string result;
-        result = "YOUR_ADCOLONY_APP_ID";
-        return result;
+        return "YOUR_ADCOLONY_APP_ID";
     }
 
     public static string GetAdColonyInterstitialZoneId()
     {
-        string result;
-        result = "YOUR_ADCOLONY_INTERSTITIAL_ZONE_ID";
-        return result;
+        return "YOUR_ADCOLONY_INTERSTITIAL_ZONE_ID";
     }
 
     public static string GetAdColonyRewardedZoneId()
     {
-        string result;
-        result = "YOUR_ADCOLONY_REWARDED_ZONE_ID";
-        return result;
+        return "YOUR_ADCOLONY_REWARDED_ZONE_ID";
     }
 }

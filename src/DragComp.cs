@@ -92,7 +92,7 @@ public class DragComp : MonoBehaviour
                     DragItem = Instantiate(this.gameObject, transform.parent);
                     // The copy's own DragComp is turned off so the copy does not start its own
                     // drag.
-                    DragItem.gameObject.GetComponent<DragComp>().enabled = false;
+                    DragItem.GetComponent<DragComp>().enabled = false;
                     DragItem.transform.localPosition = this.transform.localPosition;
                     DragItem.transform.localScale = this.transform.localScale;
                     DragItem.transform.SetParent(transform.parent.parent);
@@ -151,7 +151,7 @@ public class DragComp : MonoBehaviour
             int heroSlotIndex = 0;
             // Hero slots are counted in sibling order among children named HC, so the order of
             // siblings sets the target slot index.
-            foreach (Transform tran in transform.parent.transform)
+            foreach (Transform tran in transform.parent)
             {
                 if (tran.name == "HC")
                 {
@@ -184,7 +184,7 @@ public class DragComp : MonoBehaviour
             int townSlotIndex = 0;
             // Hero-to-town is tried first; a drop on a den ends the method before hero slots are
             // checked.
-            foreach (Transform tran in transform.parent.transform)
+            foreach (Transform tran in transform.parent)
             {
                 if (tran.name == "Creature")
                 {
@@ -211,7 +211,7 @@ public class DragComp : MonoBehaviour
 
             // 如果是指向Hero，则移动宠物
             int heroSlotIndex = 0;
-            foreach (Transform tran in transform.parent.transform)
+            foreach (Transform tran in transform.parent)
             {
                 if (tran.name == "HC")
                 {

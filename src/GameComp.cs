@@ -531,7 +531,7 @@ public class GameComp : MonoBehaviour
 		rt.offsetMin = new Vector2(-400, -300);
 		rt.offsetMax = new Vector2(400, 100);
 		Text txt = textInstance.AddComponent<Text>();
-		txt.font = Resources.GetBuiltinResource(typeof(Font), "Arial.ttf") as Font;
+		txt.font = Resources.GetBuiltinResource<Font>("Arial.ttf");
 		txt.color = Color.white;
 		txt.fontSize = 40;
 		txt.text = LocalizationManager.instance.GetLocalizedValue("Life was relatively peaceful until the three lords across the sea decided to team up and declare war on you. Build up before they invade but watch out for your neighbors who might have different ideas.");
@@ -621,7 +621,6 @@ public class GameComp : MonoBehaviour
     		RectTransform rt = townObj.GetComponent<RectTransform>();
     		rt.anchorMin = Vector2.zero;
             rt.anchorMax = Vector2.one;
-    		Rect rect = gameObject.GetComponent<RectTransform>().rect;
     		rt.offsetMin = Vector2.zero;
     		rt.offsetMax = Vector2.zero;
     		rt.anchoredPosition = Vector2.zero;
@@ -691,9 +690,6 @@ public class GameComp : MonoBehaviour
 			if(t.name == "Town") {
 				Town town = GameState.Instance.Towns[index ++];
 				t.GetComponent<Button>().onClick.AddListener(() => {
-					Camera c = Camera.main;
-					Transform ct = c.transform;
-					Vector3 cp = ct.position;
 					if(!GameState.Instance.MuteEffect) { 
 						AudioSource.PlayClipAtPoint(GameConfig.ButtonEffect, Camera.main.transform.position);
 					} 
@@ -897,7 +893,6 @@ public class GameComp : MonoBehaviour
     		RectTransform rt = heroObj.GetComponent<RectTransform>();
     		rt.anchorMin = Vector2.zero;
             rt.anchorMax = Vector2.one;
-    		Rect rect = gameObject.GetComponent<RectTransform>().rect;
     		rt.offsetMin = Vector2.zero;
     		rt.offsetMax = Vector2.zero;
     		rt.anchoredPosition = Vector2.zero;

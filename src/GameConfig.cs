@@ -159,9 +159,7 @@ public class GameConfig
 
     public static string GetAppURL()
     {
-        string appURL;
-        appURL = GooglePlayStoreURL;
-        return appURL;
+        return GooglePlayStoreURL;
     }
 
     public static void RateMe()

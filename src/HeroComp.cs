@@ -478,10 +478,8 @@ public class HeroComp : MonoBehaviour
     {
         // Short delay so the freshly spawned fighters appear on screen before the first turn.
         yield return new WaitForSeconds(1.0f);
-        var my = new List<FighterComp>(myTeam.ToArray());
-        var enemy = new List<FighterComp>(enemyTeam.ToArray());
-        List<FighterComp> queue = new List<FighterComp>(my.ToArray());
-        queue.AddRange(enemy.ToArray());
+        List<FighterComp> queue = new List<FighterComp>(myTeam);
+        queue.AddRange(enemyTeam);
         // Sorting relies on FighterComp's own comparison to set the turn order.
         queue.Sort();
         while (myTeam.Count > 0 && enemyTeam.Count > 0 && State == FightState.FightBegan)
@@ -535,10 +533,9 @@ public class HeroComp : MonoBehaviour
                 }
             }
 
-            FighterComp fighter = null;
             // This indexes the queue without a check. It depends on the loop condition keeping at
             // least one fighter alive on each side.
-            fighter = queue[0];
+            FighterComp fighter = queue[0];
             queue.RemoveAt(0);
             if (fighter == null)
             {

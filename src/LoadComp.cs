@@ -62,6 +62,6 @@ public class LoadComp : MonoBehaviour
     private void SetLoadingPercentage(int progress)
     {
         // Maps 0 to 100 onto the slider's 0 to 1 range, e.g. 45 becomes 0.45.
-        LoadingBar.value = (float)progress / 100.0f;
+        LoadingBar.value = progress / 100.0f;
     }
 }

@@ -135,8 +135,8 @@ public class TownComp : MonoBehaviour
         Transform t = buildingComp.transform.Find("Buy");
         // The clone is made under the original's parent so it gets the same local position, then
         // it is moved onto the mask. SetParent keeps its world position by default.
-        Transform t1 = Instantiate(t, t.transform.parent);
-        t1.transform.SetParent(maskPanel.transform);
+        Transform t1 = Instantiate(t, t.parent);
+        t1.SetParent(maskPanel.transform);
         GameObject arrowDown = Instantiate(transform.parent.Find("ArrowDown").gameObject, maskPanel.transform);
         arrowDown.transform.localScale = Vector3.one;
         arrowDown.transform.localPosition = t1.localPosition + new Vector3(-75, 100, 0);
@@ -177,8 +177,8 @@ public class TownComp : MonoBehaviour
 
         BuildingComp buildingComp = transform.GetComponentInChildren<BuildingComp>();
         Transform t = buildingComp.transform.Find("Output");
-        Transform t1 = Instantiate(t, t.transform.parent);
-        t1.transform.SetParent(maskPanel.transform);
+        Transform t1 = Instantiate(t, t.parent);
+        t1.SetParent(maskPanel.transform);
         // Preview of one collection for town 0 at level 1: gold speed times the collection
         // seconds. For example, a speed of 5 over 10 seconds shows "+50".
         double value = BuildingConfig.GetGoldSpeed(0, 1) * BuildingConfig.GetAllSeconds(0, 1);
@@ -220,8 +220,8 @@ public class TownComp : MonoBehaviour
         // The path goes through the landscape clone, whose name is the town name with "(Clone)"
         // added by Instantiate.
         Transform t = transform.Find(TownConfig.GetName(buildingComp.TownIndex) + "(Clone)" + "/B0");
-        Transform t1 = Instantiate(t, t.transform.parent);
-        t1.transform.SetParent(maskPanel.transform);
+        Transform t1 = Instantiate(t, t.parent);
+        t1.SetParent(maskPanel.transform);
 
         GameObject arrowDown = Instantiate(transform.parent.Find("ArrowDown").gameObject, maskPanel.transform);
         arrowDown.transform.localScale = Vector3.one;
@@ -347,8 +347,8 @@ public class TownComp : MonoBehaviour
 
         BuildingComp buildingComp = transform.GetComponentInChildren<BuildingComp>();
         Transform t = buildingComp.transform.Find("Buy");
-        Transform t1 = Instantiate(t, t.transform.parent);
-        t1.transform.SetParent(maskPanel.transform);
+        Transform t1 = Instantiate(t, t.parent);
+        t1.SetParent(maskPanel.transform);
         GameObject arrowDown = Instantiate(transform.parent.Find("ArrowDown").gameObject, maskPanel.transform);
         arrowDown.transform.localScale = Vector3.one;
         arrowDown.transform.localPosition = t1.localPosition + new Vector3(-75, 100, 0);

@@ -31,11 +31,6 @@ namespace UnityEngine
             return Load<T>(path);
         }
 
-        public static Object GetBuiltinResource(Type type, string path)
-        {
-            return type == typeof(Font) ? GetBuiltinResource<Font>(path) : null;
-        }
-
         private static Object Create(Type type, string path)
         {
             if (type == typeof(Sprite))
