@@ -615,9 +615,9 @@ public class GameComp : MonoBehaviour
 		// A town's object is created once, the first time it is shown, and reused after that;
 		// TownIndex is the key that matches it to the Town data.
 		if(found == false) {
-    		GameObject town1 = new GameObject("Town", typeof(RectTransform));
-    		GameObject townObj = Instantiate(town1, this.transform);
-    		Destroy(town1);
+    		GameObject townTemplate = new GameObject("Town", typeof(RectTransform));
+    		GameObject townObj = Instantiate(townTemplate, this.transform);
+    		Destroy(townTemplate);
     		RectTransform rt = townObj.GetComponent<RectTransform>();
     		rt.anchorMin = Vector2.zero;
             rt.anchorMax = Vector2.one;
@@ -887,9 +887,9 @@ public class GameComp : MonoBehaviour
 		    }
 		}
 		if(found == false) {
-    		GameObject hero1 = new GameObject("Hero", typeof(RectTransform));
-    		GameObject heroObj = Instantiate(hero1, this.transform);
-    		Destroy(hero1);
+    		GameObject heroTemplate = new GameObject("Hero", typeof(RectTransform));
+    		GameObject heroObj = Instantiate(heroTemplate, this.transform);
+    		Destroy(heroTemplate);
     		RectTransform rt = heroObj.GetComponent<RectTransform>();
     		rt.anchorMin = Vector2.zero;
             rt.anchorMax = Vector2.one;

@@ -35,18 +35,18 @@ public class GameConfig
             return LocalizationManager.instance.GetLocalizedValue("INFINITY");
         }
 
-        double test = 1000000;
-        if (value < test)
+        double unit = 1000000;
+        if (value < unit)
         {
             return value.ToString("N0");
         }
 
         int postfixIndex = 0;
-        value /= test;
+        value /= unit;
         // Uses > rather than >=, so exactly 1000 million stays as "1,000.00 M".
         while (value > 1000)
         {
-            test *= 1000;
+            unit *= 1000;
             value /= 1000;
             postfixIndex++;
         }

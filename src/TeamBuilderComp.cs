@@ -289,24 +289,24 @@ public class TeamBuilderComp : MonoBehaviour
         {
             mask.GetComponent<Button>().onClick.Invoke();
         }
-        GameObject m = Instantiate(transform.parent.parent.Find("MaskPanel").gameObject, transform);
-        m.transform.localScale = Vector3.one;
-        m.transform.localPosition = Vector3.zero;
-        GameObject go = transform.Find("Cancel").gameObject;
+        GameObject maskPanel = Instantiate(transform.parent.parent.Find("MaskPanel").gameObject, transform);
+        maskPanel.transform.localScale = Vector3.one;
+        maskPanel.transform.localPosition = Vector3.zero;
+        GameObject cancel = transform.Find("Cancel").gameObject;
         // The clone is made beside Cancel and then moved under the mask; SetParent keeps its world
         // position, so it covers the original button.
-        GameObject c = Instantiate(go, go.transform.parent);
-        c.transform.SetParent(m.transform);
-        GameObject a = Instantiate(transform.parent.parent.Find("ArrowDown").gameObject, m.transform);
-        a.transform.localScale = Vector3.one;
-        a.transform.localPosition = c.transform.localPosition + new Vector3(0.0f, 100.0f, 0.0f);
-        // gox serves only as a template and is destroyed once copied.
-        GameObject gox = new GameObject("text", typeof(RectTransform));
-        GameObject t = Instantiate(gox, m.transform);
-        Destroy(gox);
-        t.transform.localScale = Vector3.one;
-        t.transform.localPosition = a.transform.localPosition + new Vector3(0.0f, 80.0f, 0.0f);
-        Text txt = t.AddComponent<Text>();
+        GameObject cancelCopy = Instantiate(cancel, cancel.transform.parent);
+        cancelCopy.transform.SetParent(maskPanel.transform);
+        GameObject arrow = Instantiate(transform.parent.parent.Find("ArrowDown").gameObject, maskPanel.transform);
+        arrow.transform.localScale = Vector3.one;
+        arrow.transform.localPosition = cancelCopy.transform.localPosition + new Vector3(0.0f, 100.0f, 0.0f);
+        // A blank template for the hint text, destroyed once copied.
+        GameObject template = new GameObject("text", typeof(RectTransform));
+        GameObject textObj = Instantiate(template, maskPanel.transform);
+        Destroy(template);
+        textObj.transform.localScale = Vector3.one;
+        textObj.transform.localPosition = arrow.transform.localPosition + new Vector3(0.0f, 80.0f, 0.0f);
+        Text txt = textObj.AddComponent<Text>();
         txt.color = Color.white;
         txt.font = Resources.GetBuiltinResource<Font>("Arial.ttf");
         txt.fontSize = 30;
@@ -314,16 +314,16 @@ public class TeamBuilderComp : MonoBehaviour
         txt.horizontalOverflow = HorizontalWrapMode.Overflow;
         txt.verticalOverflow = VerticalWrapMode.Overflow;
         txt.text = LocalizationManager.instance.GetLocalizedValue("Click here to finish team building.");
-        Coroutine routine = StartCoroutine(MoveArrow(a));
-        c.GetComponent<Button>().onClick.AddListener(() =>
+        Coroutine routine = StartCoroutine(MoveArrow(arrow));
+        cancelCopy.GetComponent<Button>().onClick.AddListener(() =>
         {
             InGuide = false;
             transform.parent.GetComponent<HeroComp>().HeroGuideState = HeroComp.GuideState.GuideTeamBuilt;
             // The original handler still needs a creature on the hero, because GuideTeamBuilt is
             // not NoGuide; it runs the close callback and destroys this builder.
-            go.GetComponent<Button>().onClick.Invoke();
+            cancel.GetComponent<Button>().onClick.Invoke();
             StopCoroutine(routine);
-            Destroy(m);
+            Destroy(maskPanel);
         });
     }
 }
