@@ -1059,11 +1059,11 @@ public class HeroComp : MonoBehaviour
         mask.transform.localPosition = Vector3.zero;
 
         var team = transform.Find(TownConfig.GetName(HeroIndex, false) + "Hero(Clone)/Team").gameObject;
-        var tmp = Instantiate(team, team.transform.parent);
-        tmp.transform.SetParent(mask.transform);
+        var teamCopy = Instantiate(team, team.transform.parent);
+        teamCopy.transform.SetParent(mask.transform);
         var arrow = Instantiate(transform.parent.Find("ArrowDown").gameObject, mask.transform);
         arrow.transform.localScale = Vector3.one;
-        arrow.transform.localPosition = tmp.transform.localPosition + new Vector3(0, 100, 0);
+        arrow.transform.localPosition = teamCopy.transform.localPosition + new Vector3(0, 100, 0);
         var empty = new GameObject("text", new System.Type[] { typeof(RectTransform)});
         var textObj = Instantiate(empty, mask.transform);
         Destroy(empty);
@@ -1078,7 +1078,7 @@ public class HeroComp : MonoBehaviour
         text.verticalOverflow = VerticalWrapMode.Overflow;
         text.text = LocalizationManager.instance.GetLocalizedValue("Click here to build a combat team.");
         var routine = StartCoroutine(MoveArrow(arrow));
-        var button = tmp.GetComponent<Button>();
+        var button = teamCopy.GetComponent<Button>();
         button.onClick.AddListener(() => {
             team.GetComponent<Button>().onClick.Invoke();
             StopCoroutine(routine);
@@ -1135,14 +1135,14 @@ public class HeroComp : MonoBehaviour
             }
             count++;
         }
-        var tmp = Instantiate(town, town.transform.parent);
-        tmp.transform.SetParent(mask.transform);
-        tmp.GetComponent<Image>().sprite = GameState.Instance.Towns[unlockIndex].GetSprite();
-        tmp.transform.Find("Name").GetComponent<Text>().text = GameState.Instance.Towns[unlockIndex].GetName(true);
+        var townCopy = Instantiate(town, town.transform.parent);
+        townCopy.transform.SetParent(mask.transform);
+        townCopy.GetComponent<Image>().sprite = GameState.Instance.Towns[unlockIndex].GetSprite();
+        townCopy.transform.Find("Name").GetComponent<Text>().text = GameState.Instance.Towns[unlockIndex].GetName(true);
 
         var arrow = Instantiate(transform.parent.Find("ArrowDown").gameObject, mask.transform);
         arrow.transform.localScale = Vector3.one;
-        arrow.transform.localPosition = tmp.transform.localPosition + new Vector3(58, 60, 0);
+        arrow.transform.localPosition = townCopy.transform.localPosition + new Vector3(58, 60, 0);
         var empty = new GameObject("text", new System.Type[] { typeof(RectTransform) });
         var textObj = Instantiate(empty, mask.transform);
         Destroy(empty);
@@ -1170,7 +1170,7 @@ public class HeroComp : MonoBehaviour
         text.verticalOverflow = VerticalWrapMode.Overflow;
         text.text = LocalizationManager.instance.GetLocalizedValue("Scroll and select an available town.");
         var routine = StartCoroutine(MoveArrow(arrow));
-        var button = tmp.GetComponent<Button>();
+        var button = townCopy.GetComponent<Button>();
         button.onClick.AddListener(() => {
             HeroGuideState = GuideState.GuideTownSelected;
             town.GetComponent<Button>().onClick.Invoke();
@@ -1187,18 +1187,18 @@ public class HeroComp : MonoBehaviour
         mask.transform.localPosition = Vector3.zero;
 
         var oneCreature = transform.Find("TeamBuilder(Clone)/Creature").gameObject;
-        var tmpCreature = Instantiate(oneCreature, oneCreature.transform.parent);
-        tmpCreature.transform.SetParent(mask.transform);
+        var creatureCopy = Instantiate(oneCreature, oneCreature.transform.parent);
+        creatureCopy.transform.SetParent(mask.transform);
         // The copy is only a picture to point at, so its drag behavior is removed. Dragging
         // happens on the real creature under the mask.
-        DragComp dc = tmpCreature.GetComponent<DragComp>();
+        DragComp dc = creatureCopy.GetComponent<DragComp>();
         if (dc != null)
         {
             Destroy(dc);
         }
         var arrow = Instantiate(transform.parent.Find("ArrowDown").gameObject, mask.transform);
         arrow.transform.localScale = Vector3.one;
-        arrow.transform.localPosition = tmpCreature.transform.localPosition + new Vector3(0, 70, 0);
+        arrow.transform.localPosition = creatureCopy.transform.localPosition + new Vector3(0, 70, 0);
         var empty = new GameObject("text", new System.Type[] { typeof(RectTransform) });
         var textObj = Instantiate(empty, mask.transform);
         Destroy(empty);
@@ -1233,11 +1233,11 @@ public class HeroComp : MonoBehaviour
         mask.transform.localPosition = Vector3.zero;
 
         var fight = transform.Find(TownConfig.GetName(HeroIndex, false) + "Hero(Clone)/Fight").gameObject;
-        var tmp = Instantiate(fight, fight.transform.parent);
-        tmp.transform.SetParent(mask.transform);
+        var fightCopy = Instantiate(fight, fight.transform.parent);
+        fightCopy.transform.SetParent(mask.transform);
         var arrow = Instantiate(transform.parent.Find("ArrowDown").gameObject, mask.transform);
         arrow.transform.localScale = Vector3.one;
-        arrow.transform.localPosition = tmp.transform.localPosition + new Vector3(0, 100, 0);
+        arrow.transform.localPosition = fightCopy.transform.localPosition + new Vector3(0, 100, 0);
         var empty = new GameObject("text", new System.Type[] { typeof(RectTransform) });
         var textObj = Instantiate(empty, mask.transform);
         Destroy(empty);
@@ -1252,7 +1252,7 @@ public class HeroComp : MonoBehaviour
         text.verticalOverflow = VerticalWrapMode.Overflow;
         text.text = LocalizationManager.instance.GetLocalizedValue("Click here to start fighting.");
         var routine = StartCoroutine(MoveArrow(arrow));
-        var button = tmp.GetComponent<Button>();
+        var button = fightCopy.GetComponent<Button>();
         button.onClick.AddListener(() => {
             fight.GetComponent<Button>().onClick.Invoke();
             var parent = transform.parent.GetComponent<GameComp>();
@@ -1275,11 +1275,11 @@ public class HeroComp : MonoBehaviour
         mask.transform.localPosition = Vector3.zero;
 
         var showTown = transform.parent.Find("ShowTowns").gameObject;
-        var tmp = Instantiate(showTown, showTown.transform.parent);
-        tmp.transform.SetParent(mask.transform);
+        var showTownCopy = Instantiate(showTown, showTown.transform.parent);
+        showTownCopy.transform.SetParent(mask.transform);
         var arrow = Instantiate(transform.parent.Find("ArrowDown").gameObject, mask.transform);
         arrow.transform.localScale = Vector3.one;
-        arrow.transform.localPosition = tmp.transform.localPosition + new Vector3(72, 150, 0);
+        arrow.transform.localPosition = showTownCopy.transform.localPosition + new Vector3(72, 150, 0);
         var empty = new GameObject("text", new System.Type[] { typeof(RectTransform) });
         var textObj = Instantiate(empty, mask.transform);
         Destroy(empty);
@@ -1294,7 +1294,7 @@ public class HeroComp : MonoBehaviour
         text.verticalOverflow = VerticalWrapMode.Overflow;
         text.text = LocalizationManager.instance.GetLocalizedValue("Click here to select towns.");
         var routine = StartCoroutine(MoveArrow(arrow));
-        var button = tmp.GetComponent<Button>();
+        var button = showTownCopy.GetComponent<Button>();
         button.onClick.AddListener(() => {
             showTown.GetComponent<Button>().onClick.Invoke();
             StopCoroutine(routine);

@@ -132,14 +132,14 @@ public class TownComp : MonoBehaviour
         maskPanel.transform.localPosition = Vector3.zero;
 
         BuildingComp buildingComp = transform.GetComponentInChildren<BuildingComp>();
-        Transform t = buildingComp.transform.Find("Buy");
+        Transform target = buildingComp.transform.Find("Buy");
         // The clone is made under the original's parent so it gets the same local position, then
         // it is moved onto the mask. SetParent keeps its world position by default.
-        Transform t1 = Instantiate(t, t.parent);
-        t1.SetParent(maskPanel.transform);
+        Transform targetCopy = Instantiate(target, target.parent);
+        targetCopy.SetParent(maskPanel.transform);
         GameObject arrowDown = Instantiate(transform.parent.Find("ArrowDown").gameObject, maskPanel.transform);
         arrowDown.transform.localScale = Vector3.one;
-        arrowDown.transform.localPosition = t1.localPosition + new Vector3(-75, 100, 0);
+        arrowDown.transform.localPosition = targetCopy.localPosition + new Vector3(-75, 100, 0);
 
         // Builds a blank RectTransform object, clones it under the mask and destroys the template,
         // which leaves a UI-ready object for the hint text.
@@ -158,11 +158,11 @@ public class TownComp : MonoBehaviour
         mText.text = LocalizationManager.instance.GetLocalizedValue("Cost ") + GameConfig.FormatNumber(BuildingConfig.GetBuildGolds(0, 0)) + LocalizationManager.instance.GetLocalizedValue(" golds to build")  + " [" + BuildingConfig.GetName(buildingComp.TownIndex, buildingComp.BuildingIndex) + "]";
         Coroutine routine = StartCoroutine(MoveArrow(arrowDown));
 
-        t1.GetComponent<Button>().onClick.AddListener(delegate ()
+        targetCopy.GetComponent<Button>().onClick.AddListener(delegate ()
         {
             // Forwards the tap to the real Buy button so the purchase actually happens; the
             // clone's own listeners belong to the copy only.
-            t.GetComponent<Button>().onClick.Invoke();
+            target.GetComponent<Button>().onClick.Invoke();
             StopCoroutine(routine);
             Destroy(maskPanel);
             ShowGuideOutput();
@@ -176,17 +176,17 @@ public class TownComp : MonoBehaviour
         maskPanel.transform.localPosition = Vector3.zero;
 
         BuildingComp buildingComp = transform.GetComponentInChildren<BuildingComp>();
-        Transform t = buildingComp.transform.Find("Output");
-        Transform t1 = Instantiate(t, t.parent);
-        t1.SetParent(maskPanel.transform);
+        Transform target = buildingComp.transform.Find("Output");
+        Transform targetCopy = Instantiate(target, target.parent);
+        targetCopy.SetParent(maskPanel.transform);
         // Preview of one collection for town 0 at level 1: gold speed times the collection
         // seconds. For example, a speed of 5 over 10 seconds shows "+50".
         double value = BuildingConfig.GetGoldSpeed(0, 1) * BuildingConfig.GetAllSeconds(0, 1);
-        t1.GetComponent<Text>().text = "+" + GameConfig.FormatNumber(value);
+        targetCopy.GetComponent<Text>().text = "+" + GameConfig.FormatNumber(value);
 
         GameObject arrowDown = Instantiate(transform.parent.Find("ArrowDown").gameObject, maskPanel.transform);
         arrowDown.transform.localScale = Vector3.one;
-        arrowDown.transform.localPosition = t1.localPosition + new Vector3(-10, 70, 0);
+        arrowDown.transform.localPosition = targetCopy.localPosition + new Vector3(-10, 70, 0);
         GameObject rectTransform = new GameObject("text", typeof(RectTransform));
         GameObject text = Instantiate(rectTransform, maskPanel.transform);
         Destroy(rectTransform);
@@ -219,13 +219,13 @@ public class TownComp : MonoBehaviour
         BuildingComp buildingComp = transform.GetComponentInChildren<BuildingComp>();
         // The path goes through the landscape clone, whose name is the town name with "(Clone)"
         // added by Instantiate.
-        Transform t = transform.Find(TownConfig.GetName(buildingComp.TownIndex) + "(Clone)" + "/B0");
-        Transform t1 = Instantiate(t, t.parent);
-        t1.SetParent(maskPanel.transform);
+        Transform target = transform.Find(TownConfig.GetName(buildingComp.TownIndex) + "(Clone)" + "/B0");
+        Transform targetCopy = Instantiate(target, target.parent);
+        targetCopy.SetParent(maskPanel.transform);
 
         GameObject arrowDown = Instantiate(transform.parent.Find("ArrowDown").gameObject, maskPanel.transform);
         arrowDown.transform.localScale = Vector3.one;
-        arrowDown.transform.localPosition = t1.localPosition + new Vector3(0, 110, 0);
+        arrowDown.transform.localPosition = targetCopy.localPosition + new Vector3(0, 110, 0);
         GameObject rectTransform = new GameObject("text", typeof(RectTransform));
         GameObject text = Instantiate(rectTransform, maskPanel.transform);
         Destroy(rectTransform);
@@ -270,12 +270,12 @@ public class TownComp : MonoBehaviour
 
         CreaturesComp creaturesComp = transform.GetComponentInChildren<CreaturesComp>();
         GameObject creatures = creaturesComp.gameObject;
-        GameObject creatures1 = Instantiate(creatures, creatures.transform.parent);
-        creatures1.transform.SetParent(maskPanel.transform);
+        GameObject creaturesCopy = Instantiate(creatures, creatures.transform.parent);
+        creaturesCopy.transform.SetParent(maskPanel.transform);
 
         GameObject arrowDown = Instantiate(transform.parent.Find("ArrowDown").gameObject, maskPanel.transform);
         arrowDown.transform.localScale = Vector3.one;
-        arrowDown.transform.localPosition = creatures1.transform.localPosition + new Vector3(0, 150, 0);
+        arrowDown.transform.localPosition = creaturesCopy.transform.localPosition + new Vector3(0, 150, 0);
         GameObject rectTransform = new GameObject("text", typeof(RectTransform));
         GameObject text = Instantiate(rectTransform, maskPanel.transform);
         Destroy(rectTransform);
@@ -305,16 +305,15 @@ public class TownComp : MonoBehaviour
         maskPanel.transform.localScale = Vector3.one;
         maskPanel.transform.localPosition = Vector3.zero;
 
-        Transform t = transform.Find("TownSpeeder(Clone)");
-        GameObject townSpeeder = t.gameObject;
-        GameObject townSpeeder1 = Instantiate(townSpeeder, townSpeeder.transform.parent);
-        townSpeeder1.transform.SetParent(maskPanel.transform);
+        GameObject townSpeeder = transform.Find("TownSpeeder(Clone)").gameObject;
+        GameObject townSpeederCopy = Instantiate(townSpeeder, townSpeeder.transform.parent);
+        townSpeederCopy.transform.SetParent(maskPanel.transform);
 
         GameObject arrowDown = Instantiate(transform.parent.Find("ArrowDown").gameObject, maskPanel.transform);
         // The y scale of -1 flips the arrow so it points up. It sits below the meter, and the hint
         // goes below the arrow.
         arrowDown.transform.localScale = new Vector3(1, -1, 0);
-        arrowDown.transform.localPosition = townSpeeder1.transform.localPosition + new Vector3(0, -50, 0);
+        arrowDown.transform.localPosition = townSpeederCopy.transform.localPosition + new Vector3(0, -50, 0);
         GameObject rectTransform = new GameObject("text", typeof(RectTransform));
         GameObject text = Instantiate(rectTransform, maskPanel.transform);
         Destroy(rectTransform);
@@ -346,12 +345,12 @@ public class TownComp : MonoBehaviour
         maskPanel.transform.localPosition = Vector3.zero;
 
         BuildingComp buildingComp = transform.GetComponentInChildren<BuildingComp>();
-        Transform t = buildingComp.transform.Find("Buy");
-        Transform t1 = Instantiate(t, t.parent);
-        t1.SetParent(maskPanel.transform);
+        Transform target = buildingComp.transform.Find("Buy");
+        Transform targetCopy = Instantiate(target, target.parent);
+        targetCopy.SetParent(maskPanel.transform);
         GameObject arrowDown = Instantiate(transform.parent.Find("ArrowDown").gameObject, maskPanel.transform);
         arrowDown.transform.localScale = Vector3.one;
-        arrowDown.transform.localPosition = t1.localPosition + new Vector3(-75, 100, 0);
+        arrowDown.transform.localPosition = targetCopy.localPosition + new Vector3(-75, 100, 0);
 
         GameObject rectTransform = new GameObject("text", typeof(RectTransform));
         GameObject text = Instantiate(rectTransform, maskPanel.transform);
@@ -368,9 +367,9 @@ public class TownComp : MonoBehaviour
         mText.text = LocalizationManager.instance.GetLocalizedValue("Cost ") + GameConfig.FormatNumber(BuildingConfig.GetBuildGolds(0, 1)) + LocalizationManager.instance.GetLocalizedValue(" golds to upgrade") + " [" + BuildingConfig.GetName(buildingComp.TownIndex, buildingComp.BuildingIndex) + "]\n" + LocalizationManager.instance.GetLocalizedValue("Higher level can get more golds per collection.");
         Coroutine routine = StartCoroutine(MoveArrow(arrowDown));
 
-        t1.GetComponent<Button>().onClick.AddListener(delegate ()
+        targetCopy.GetComponent<Button>().onClick.AddListener(delegate ()
         {
-            t.GetComponent<Button>().onClick.Invoke();
+            target.GetComponent<Button>().onClick.Invoke();
             StopCoroutine(routine);
             Destroy(maskPanel);
             State = TownState.UpgradeDone;
@@ -397,13 +396,12 @@ public class TownComp : MonoBehaviour
         maskPanel.transform.localScale = Vector3.one;
         maskPanel.transform.localPosition = Vector3.zero;
 
-        Transform t = transform.parent.Find("ShowHeroes");
-        GameObject go = t.gameObject;
-        GameObject go1 = Instantiate(go, go.transform.parent);
-        go1.transform.SetParent(maskPanel.transform);
+        GameObject showHeroes = transform.parent.Find("ShowHeroes").gameObject;
+        GameObject showHeroesCopy = Instantiate(showHeroes, showHeroes.transform.parent);
+        showHeroesCopy.transform.SetParent(maskPanel.transform);
         GameObject arrowDown = Instantiate(transform.parent.Find("ArrowDown").gameObject, maskPanel.transform);
         arrowDown.transform.localScale = Vector3.one;
-        arrowDown.transform.localPosition = go1.transform.localPosition + new Vector3(-72, 160, 0);
+        arrowDown.transform.localPosition = showHeroesCopy.transform.localPosition + new Vector3(-72, 160, 0);
 
         GameObject rectTransform = new GameObject("text", typeof(RectTransform));
         GameObject text = Instantiate(rectTransform, maskPanel.transform);
@@ -420,14 +418,14 @@ public class TownComp : MonoBehaviour
         mText.text = LocalizationManager.instance.GetLocalizedValue("Select a Hero for fight");
         Coroutine routine = StartCoroutine(MoveArrow(arrowDown));
 
-        Button button = go1.GetComponent<Button>();
+        Button button = showHeroesCopy.GetComponent<Button>();
         button.onClick.AddListener(delegate ()
         {
             StopCoroutine(routine);
             Destroy(maskPanel);
             // The mask is destroyed before the real button is invoked, so the screen that button
             // opens is not covered.
-            go.GetComponent<Button>().onClick.Invoke();
+            showHeroes.GetComponent<Button>().onClick.Invoke();
             State = TownState.NoGuide;
         });
     }
@@ -559,22 +557,22 @@ public class TownComp : MonoBehaviour
             return;
         }
 
-        GameObject building1 = Instantiate(transform.parent.Find("Building").gameObject, transform);
+        GameObject buildingRow = Instantiate(transform.parent.Find("Building").gameObject, transform);
         // Rows stack downward 80 apart from y -150. Index 0 gives -150 and index 6 gives -630.
-        building1.transform.localPosition = new Vector3(0, -150 - 80 * (index), 0);
-        building1.transform.localScale = Vector3.one;
-        BuildingComp buildingComp = building1.AddComponent<BuildingComp>();
+        buildingRow.transform.localPosition = new Vector3(0, -150 - 80 * (index), 0);
+        buildingRow.transform.localScale = Vector3.one;
+        BuildingComp buildingComp = buildingRow.AddComponent<BuildingComp>();
         buildingComp.TownIndex = Town.TownIndex;
         buildingComp.BuildingIndex = index;
 
         if (animated)
         {
-            var building2 = GameState.Instance.Towns[Town.TownIndex].Buildings[index];
+            var unlockedBuilding = GameState.Instance.Towns[Town.TownIndex].Buildings[index];
             string unlock = LocalizationManager.instance.GetLocalizedValue("Unlock");
 
             // The announcement is only shown for purchases made during play, not when Start
             // rebuilds the screen.
-            transform.parent.GetComponent<GameComp>().ShowInformation(information + unlock + " [" + building2.GetName() + "].");
+            transform.parent.GetComponent<GameComp>().ShowInformation(information + unlock + " [" + unlockedBuilding.GetName() + "].");
         }
     }
 
@@ -585,13 +583,13 @@ public class TownComp : MonoBehaviour
         // second display.
         DoubleGoldProfitRemainSeconds = DoubleGoldProfitAllSeconds;
 
-        Transform t = transform.Find("TownFrame(Clone)");
+        Transform townFrame = transform.Find("TownFrame(Clone)");
 
         if (DoubleGoldProfit == null)
         {
             // The display is created under the town frame to take its layout and offsets, then
             // moved under this object. SetParent keeps its on-screen position.
-            DoubleGoldProfit = Instantiate(transform.parent.Find("DoubleGoldProfit").gameObject, t);
+            DoubleGoldProfit = Instantiate(transform.parent.Find("DoubleGoldProfit").gameObject, townFrame);
             RectTransform rectTransform = DoubleGoldProfit.GetComponent<RectTransform>();
             rectTransform.localScale = Vector3.one;
             rectTransform.localPosition = Vector3.zero;
